@@ -92,29 +92,26 @@ namespace Intel.GALDETRO.Hardware.Pss
             this.accessType = accessType;
         }
 
-        /// <summary>
-        /// Ignores its arguments and returns an empty field whose properties are all null.
-        /// </summary>
         public PssField ReadPssField(uint offset, int size)
         {
-            PssField newField = new PssField();
-
-            return newField;
+            return ReadPssField(new FieldLocation(offset, size));
         }
 
         public PssField ReadPssField(FieldLocation fieldLocation)
         {
-            PssField newField = new PssField();
-
-            return newField;
+            return ReadPssField(PssFieldTypes.Undefined, fieldLocation);
         }
 
         public PssField ReadPssField(PssFieldTypes type)
         {
-            byte[] ByteData = null;
             // Undefined, or a value outside the enum, gives null here, so the Size access on the
             // read line throws NullReferenceException.
-            FieldLocation field = FieldLocation.GetFieldLocation(type);
+            return ReadPssField(type, FieldLocation.GetFieldLocation(type));
+        }
+
+        private PssField ReadPssField(PssFieldTypes type, FieldLocation field)
+        {
+            byte[] ByteData = null;
             // Bus routing writes come before the read. The two offset access types fall through
             // the switch and read directly.
             switch (accessType)
