@@ -111,7 +111,6 @@ namespace Intel.GALDETRO.Hardware.Pss
 
         private PssField ReadPssField(PssFieldTypes type, FieldLocation field)
         {
-            byte[] ByteData = null;
             // Bus routing writes come before the read. The two offset access types fall through
             // the switch and read directly.
             switch (accessType)
@@ -133,8 +132,8 @@ namespace Intel.GALDETRO.Hardware.Pss
             // Sends the low byte of the offset first, then the high byte, as a two-byte register
             // address. Example: 0xac00 goes out as { 0x00, 0xac }. A field the chip returns
             // shorter or longer than Size is decoded as given.
-            ByteData = connector.ReadBuffer(deviceAddress, field.Size, new byte[] { (byte)(field.Offset & 0xFF), (byte)((field.Offset & 0xFF00) >> 8) });
-            return new PssField(type.ToString(), ByteData);
+            byte[] byteData = connector.ReadBuffer(deviceAddress, field.Size, new byte[] { (byte)(field.Offset & 0xFF), (byte)((field.Offset & 0xFF00) >> 8) });
+            return new PssField(type.ToString(), byteData);
         }
     }
 
