@@ -166,13 +166,11 @@ namespace Intel.GALDETRO.Hardware.Pss
         {
             ByteBuffer = new byte[byteBuffer.Length];
             Buffer.BlockCopy(byteBuffer, 0, ByteBuffer, 0, byteBuffer.Length);
-            ASCIIEncoding enc = new ASCIIEncoding();
             // ASCIIEncoding turns any byte above 0x7F into '?', so FieldValue can differ from
             // ByteBuffer, which keeps the raw bytes.
-            string buf = enc.GetString(byteBuffer);
             // Removes only NUL padding at both ends. Spaces and NULs inside the text stay, so
             // "AB\0\0" becomes "AB".
-            FieldValue = buf.Trim('\0');
+            FieldValue = Encoding.ASCII.GetString(byteBuffer).Trim('\0');
             FieldName = fieldName;
         }
 
